@@ -84,7 +84,8 @@ namespace ValleTra.DataLayer
 
 		public CompletedReport(Guid runReportId)
 		{
-			Database.Read("SELECT r.Id, r.Name, r.Owner, s.Description, s.OwnerId, s.RetentionDays, s.RetentionCount, c.ReportDate, c.ReportContents"
+			string scheduleId = null;
+			Database.Read("SELECT r.Id, r.Name, r.Owner, s.Description, s.OwnerId, s.RetentionDays, s.RetentionCount, c.ReportDate, c.ReportContents, s.Id"
 				+ " FROM CompletedReport c JOIN ReportSchedule s ON s.Id = c.ScheduleId JOIN Report r ON r.Id = s.ReportId WHERE c.Id = @p0",
 				r =>
 				{
@@ -98,11 +99,12 @@ namespace ValleTra.DataLayer
 					};
 					ReportDate = r.GetDateTime(7);
 					ReportContents = r.GetValue(8) as byte[];
+					scheduleId = r.GetString(9);
 				}, runReportId.ToString());
 
 			List<InternalRecipient> recipients = new List<InternalRecipient>();
-			Database.Read("SELECT i.UserId, i.RetentionDays, i.RetentionCount FROM InternalRecipient i JOIN CompletedReport c ON c.ScheduleId = i.ScheduleId WHERE c.Id = @p0",
-				r => recipients.Add(new InternalRecipient { UserId = r.GetString(0), Retention = Database.ReadRetention(r, 1) }), runReportId.ToString());
+			Database.Read("SELECT UserId, RetentionDays, RetentionCount FROM InternalRecipient WHERE ScheduleId = @p0",
+				r => recipients.Add(new InternalRecipient { UserId = r.GetString(0), Retention = Database.ReadRetention(r, 1) }), scheduleId);
 			ReportSchedule.InternalRecipients = recipients.ToArray();
 		}
 	}
