@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds the report viewer and serves it on 127.0.0.1:${PORT:-8080}.
 set -e
-cd "$(dirname "$0")/002_ValleTraReportViewerConnector"
+cd "$(dirname "$0")/ValleTra.ReportViewerConnector"
 dotnet build -v q
 [ -f App_Data/ValleTra.db ] || sqlite3 App_Data/ValleTra.db < App_Data/schema.sql
 PORT=${PORT:-8080}
