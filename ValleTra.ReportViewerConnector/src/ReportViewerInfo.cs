@@ -16,7 +16,7 @@ namespace ValleTra.ReportViewerConnector
 		public readonly string ReportName = string.Empty;
 
 		/// <summary>
-		/// Report adaptation.
+		/// Report description specified in the schedule.
 		/// </summary>
 		public readonly string ReportDescription = string.Empty;
 
@@ -45,7 +45,7 @@ namespace ValleTra.ReportViewerConnector
 		/// </summary>
 		public readonly DateTime RetainReportUntil = DateTime.MaxValue;
 
-		 /// <summary>
+		/// <summary>
 		/// Report retention expiration date, formatted for local display.
 		/// </summary>
 		public readonly string RetainReportUntilFormatted = string.Empty;
